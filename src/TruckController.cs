@@ -375,7 +375,6 @@ public class TruckController :  MonoBehaviour {
         else if (Input.GetKeyDown(KeyCode.A))
             Flip2();
       }
-      fuel = 100f;
         // This runs for both control modes. Hits on the truck's own transform are ignored, and 5
         // seconds in a row without ground within 3 units fails the race unless the game is paused.
         RaycastHit2D[] d = Physics2D.RaycastAll(transform.position, -transform.up,3f);
@@ -404,6 +403,7 @@ public class TruckController :  MonoBehaviour {
         dummyWheels.SetActive(false);
         joint1.enabled = true;
         joint2.enabled = true;
+        GameManager.stuntFlips++;
     }
     /// <summary>
     /// The real wheels and joints are off for the 0.5 second spin. SetToNormal restores them and

@@ -327,6 +327,7 @@ public class UIHandlerBase : MonoBehaviour
             failtimer.fillAmount = timerVal/5;
             int val = Mathf.RoundToInt(timerVal);
             val = Mathf.Clamp(val,0,10);
+            timerTxt.text = val.ToString();
             // Continuing is blocked at zero, but the retry page waits until -2, giving two more
             // seconds with the disabled button before the fail page.
             if(timerVal<=0)
@@ -347,7 +348,7 @@ public class UIHandlerBase : MonoBehaviour
     /// val is the wait in seconds. totalFails is static, so it keeps counting across scene loads
     /// and is passed to the ad actions.
     /// </summary>
-    public IEnumerator ShowRetryPage(int val)
+    public IEnumerator ShowRetryPage(float val)
     {
         yield return new WaitForSeconds(val);
         totalFails += 1;
