@@ -73,7 +73,8 @@ public class TruckController :  MonoBehaviour {
        accelAudio.playOnAwake = true;
        accelAudio.clip = SoundManager.obj.source2clips[1];
        accelAudio.volume = 1;
-       accelAudio.Play ();
+       if (!SoundManager.ismutesound)
+         accelAudio.Play ();
        idleAudio = gameObject.AddComponent<AudioSource>();
        idleAudio.loop = true;
        idleAudio.playOnAwake = true;
@@ -342,7 +343,7 @@ public class TruckController :  MonoBehaviour {
         {
             idleAudio.Stop();
         }
-        else if (!idleAudio.isPlaying)
+        else if (!idleAudio.isPlaying && !SoundManager.ismutesound)
         {
             if (rb.velocity.magnitude < 1.5f)
                 idleAudio.Play();
