@@ -53,6 +53,7 @@ public static class Program
                 string seen = Seen();
                 Console.WriteLine(seen);
                 return seen;
+            case "": break;
             default: throw new ArgumentException(line);
         }
         return null;

@@ -86,7 +86,6 @@ public class GameObject : Object
     internal void Attach(Component c)
     {
         c.gameObject = this;
-        c.destroyed = false;
         components.Add(c);
         if (c is MonoBehaviour b && activeInHierarchy && !SceneManager.loading) b.Wake(false);
     }

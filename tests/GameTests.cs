@@ -160,7 +160,7 @@ public class GameTests
     {
         Play();
         Do("axis Vertical -1", "wait 4", "axis Vertical 0");
-        while (!log.Contains("Fail"))
+        for (int i = 0; i < 100 && !log.Contains("Fail"); i++)
             Do("wait 0.1");
         Assert.Contains("explosion(Clone)", Do("wait 0.3"));
         float camera = CamFollow2D.instance.transform.position.x;
