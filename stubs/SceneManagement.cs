@@ -31,9 +31,8 @@ namespace UnityEngine.SceneManagement
                 if (!g.keep && g.transform.parent is null) g.DestroyNow();
             builders[active]();
             loading = false;
-            foreach (GameObject g in GameObject.all.ToList())
-                if (g.activeInHierarchy)
-                    foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList()) b.Wake(false);
+            foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>())
+                if (b.gameObject.activeInHierarchy) b.Wake(false);
         }
     }
 }

@@ -147,8 +147,6 @@ public class MonoBehaviour : Behaviour
     static readonly List<Job> jobs = new();
 
     internal bool Running => awoken && enabled && !destroyed && gameObject.activeInHierarchy;
-    internal static List<MonoBehaviour> Live() =>
-        GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
     internal void Wake(bool again)
     {
@@ -424,13 +422,13 @@ public static class Time
     public static void Frame()
     {
         frame++;
-        foreach (MonoBehaviour b in MonoBehaviour.Live())
+        foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>())
             if (!b.started && b.Running) { b.started = true; b.Call("Start"); }
-        foreach (MonoBehaviour b in MonoBehaviour.Live())
+        foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>())
             if (b.started && b.Running) b.Call("FixedUpdate");
         foreach (Rigidbody2D r in Object.FindObjectsOfType<Rigidbody2D>()) r.Move();
         Physics2D.Triggers();
-        foreach (MonoBehaviour b in MonoBehaviour.Live())
+        foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>())
             if (b.started && b.Running) b.Call("Update");
         MonoBehaviour.RunDue();
         Object.DestroyDue();
