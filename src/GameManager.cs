@@ -27,6 +27,7 @@ public class GameManager : MonoBehaviour
             savedPoint = startPos;
             Score = 0;
             stuntFlips = 0;
+            UIHandlerBase.totalContinues = 0;
         }
     }
 

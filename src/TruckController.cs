@@ -54,11 +54,12 @@ public class TruckController :  MonoBehaviour {
       frcol = transform.FindChild("FrontWheel").GetComponent<CircleCollider2D>();
       if( controlss == CONTROLS.user) {
         mc = FindObjectOfType<MobileControls>();
-        mc.SetPlayerFuelGUI(fuel);
         player = this;
         if (mc == null) {
           Debug.LogError("Mobile Controls Not Found");
         }
+        else
+          mc.SetPlayerFuelGUI(fuel);
       }
     }
     /// <summary>

@@ -49,7 +49,7 @@ public class UIHandlerBase : MonoBehaviour
     private Image failtimer;
     [SerializeField]
     private Text timerTxt;
-    public int totalContinues = 0;
+    public static int totalContinues = 0;
     public static int totalFails = 0;
     private bool startTimer = false;
     [SerializeField]
@@ -133,8 +133,8 @@ public class UIHandlerBase : MonoBehaviour
 
         if(AdManager.instance)  AdManager.instance.HideLCMoreGames();
 
-        // Returning to page 0 gives the next run a fresh set of three continues.
-        if(index == 0)
+        // Returning to the menu's page 0 gives the next run a fresh set of three continues.
+        if(index == 0 && SceneManager.GetActiveScene().name != "All Levels")
         {
             totalContinues = 0;
         }
@@ -255,11 +255,11 @@ public class UIHandlerBase : MonoBehaviour
         }
         else
         {
-            startTimer = true;
-            // Each run allows three continues, since totalContinues only resets when page 0 is
-            // shown. The countdown starts now, one second before the continue page appears.
+            // Each run allows three continues, since totalContinues only resets when a new run
+            // starts. The countdown starts now, one second before the continue page appears.
             if(totalContinues < 3)
             {
+                startTimer = true;
                 ShowPage(3,1);
             }
             else
@@ -295,7 +295,7 @@ public class UIHandlerBase : MonoBehaviour
 
 
     private void OnUpdateCash(int val){
-        textfields[3].text =   string.Empty + GameManager.coinsCollected.ToString();
+        textfields[3].text =   string.Empty + val.ToString();
     }
 
     private void OnFlipUpdate(int val){

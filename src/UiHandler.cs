@@ -7,16 +7,18 @@ public class UiHandler : UIHandlerBase {
     [SerializeField]
    private Transform savePoint;
     /// <summary>
-    /// Keeps the start position; a save-point call before the first presentation resets to the
-    /// origin.
+    /// Keeps the notice's start position, taken in Awake, to put it back after each presentation.
     /// </summary>
     private Vector3 orgPos = Vector3.zero;
     public override void Awake()
     {
         base.Awake();
-        // Hides the save-point notice at start, putting it back at orgPos.
+        // Hides the save-point notice at start, at its own position.
         if (savePoint)
+        {
+            orgPos = savePoint.localPosition;
             SPPresentFinish();
+        }
     }
 
     public void ShowMenu() {
@@ -79,6 +81,7 @@ public class UiHandler : UIHandlerBase {
     }
     public void ExitGame()
     {
+        cancelTimer();
         StartCoroutine(ShowRetryPage(0.0f));
     }
 }

@@ -174,7 +174,9 @@ public class GameTests
         Assert.StartsWith("Menu | pages: Upgrade", Do("click UiHandler.Retry", "wait 0.1"));
         Play();
         Fail();
-        Assert.Contains("pages: LevelFailed", Do("click UiHandler.ExitGame", "wait 0.1"));
+        int fails = UIHandlerBase.totalFails;
+        Assert.Contains("pages: LevelFailed", Do("click UiHandler.ExitGame", "wait 6"));
+        Assert.Equal(fails + 1, UIHandlerBase.totalFails);
         Assert.Contains("pages: InGame", Do("click UiHandler.OnlyRetry", "wait 0.1"));
         Fail();
         Assert.StartsWith("Menu | pages: MainMenu", Do("click UiHandler.ExitGame", "wait 0.1", "click UiHandler.GoMenu", "wait 0.1"));
@@ -184,8 +186,11 @@ public class GameTests
     public void FailGoesStraightToTheFailedPageAfterThreeContinuesOrInChallengeMode()
     {
         Play();
-        UIHandlerBase.Instance.totalContinues = 3;
+        UIHandlerBase.totalContinues = 3;
+        int fails = UIHandlerBase.totalFails;
         Assert.Contains("pages: LevelFailed | level: Level1 | Title: Level 1 | NextButton: Next", Fail());
+        Do("wait 6");
+        Assert.Equal(fails + 1, UIHandlerBase.totalFails);
         Play();
         GameManager._mode = GameMode.challenge;
         Assert.Contains("pages: LevelFailed | level: Level1 | Title: Level 1 | NextButton: Retry", Fail());
