@@ -16,7 +16,7 @@ public class TruckController :  MonoBehaviour {
 	[HideInInspector] public Rigidbody2D rb;
   public float fuel = 100;
 	private CircleCollider2D bkcol,frcol;
-  private Vector3[] aip = new Vector3[2];
+  private Vector3[] pathPoints = new Vector3[2];
 	[Header("Player Properties")]
 	public int Acceleration = 150;
 	private float forwardMul;
@@ -38,8 +38,7 @@ public class TruckController :  MonoBehaviour {
   private List<GameObject> wheels;
   private int autocounter;
   private float pitch;
-  private float currentSpeed;
-  private float val;
+  private float airTime;
   public bool isGrounded;
   public bool isEnableFireEffect=true;
 
@@ -191,7 +190,7 @@ public class TruckController :  MonoBehaviour {
         Vector3 ray1 = transform.position + new Vector3(-5, 5, 0);
         Vector3 ray2 = transform.position + new Vector3(5, 5, 0);
         // Both rays start 5 units up and 5 units behind or ahead, and cast 50 units down onto path
-        // colliders only. On a miss, aip keeps the last point found.
+        // colliders only. On a miss, pathPoints keeps the last point found.
         RaycastHit2D r1 = Physics2D.Raycast(ray1, Vector3.down, 50f, 1 << LayerMask.NameToLayer("OpponentPath"));
         RaycastHit2D r2 = Physics2D.Raycast(ray2, Vector3.down, 50f, 1 << LayerMask.NameToLayer("OpponentPath"));
         // Any path collider within 7 units straight ahead drops the speed back to MinSpeed.
@@ -200,13 +199,13 @@ public class TruckController :  MonoBehaviour {
         {
             Vector3 c = r1.point;
             c.z = ray1.z;
-            aip[0] = c;
+            pathPoints[0] = c;
         }
         if (r2.collider != null)
         {
             Vector3 c = r2.point;
             c.z = ray2.z;
-            aip[1] = c;
+            pathPoints[1] = c;
         }
         if (ristopper) {
             aispeed = MinSpeed;
@@ -298,7 +297,7 @@ public class TruckController :  MonoBehaviour {
 
         if(bf.collider != null)
         {
-            rb.transform.GetComponent<Rigidbody2D>().AddForce(transform.right * forwardMul * Acceleration);
+            rb.AddForce(transform.right * forwardMul * Acceleration);
             if (forwardMul > 0)
             {
                 // Burn is 0.07 per step at full throttle, so 100 fuel lasts about 1429 grounded
@@ -328,8 +327,7 @@ public class TruckController :  MonoBehaviour {
         
         // Pitch is speed × 0.2, capped at 1, so speed 4 gives 0.8. Below speed 1.5 the pitch is 0,
         // which is also the speed where idle audio resumes.
-        currentSpeed = rb.velocity.magnitude * 0.2f;
-        pitch = currentSpeed;
+        pitch = rb.velocity.magnitude * 0.2f;
 
         if (pitch > 1)
         {
@@ -387,12 +385,12 @@ public class TruckController :  MonoBehaviour {
                 isGrounded = true;
         }
         if (!isGrounded)
-            val += Time.deltaTime;
+            airTime += Time.deltaTime;
         else
-            val = 0;
-        if (val > 5 && !GameManager.isPause)
+            airTime = 0;
+        if (airTime > 5 && !GameManager.isPause)
         {
-            Debug.Log(" Is in air for long time "+val);
+            Debug.Log(" Is in air for long time "+airTime);
             GetComponentInChildren<FailChecker>().Fail();
         }
     }
