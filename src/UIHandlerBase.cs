@@ -295,7 +295,7 @@ public class UIHandlerBase : MonoBehaviour
 
 
     private void OnUpdateCash(int val){
-        textfields[3].text =   string.Empty + val.ToString();
+        textfields[3].text =   val.ToString();
     }
 
     private void OnFlipUpdate(int val){
@@ -345,12 +345,12 @@ public class UIHandlerBase : MonoBehaviour
     }
 
     /// <summary>
-    /// val is the wait in seconds. totalFails is static, so it keeps counting across scene loads
+    /// delay is the wait in seconds. totalFails is static, so it keeps counting across scene loads
     /// and is passed to the ad actions.
     /// </summary>
-    public IEnumerator ShowRetryPage(float val)
+    public IEnumerator ShowRetryPage(float delay)
     {
-        yield return new WaitForSeconds(val);
+        yield return new WaitForSeconds(delay);
         totalFails += 1;
          
         // The button reads "Retry" in challenge mode and "Next" otherwise.

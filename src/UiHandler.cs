@@ -59,7 +59,7 @@ public class UiHandler : UIHandlerBase {
         savePoint.gameObject.SetActive(true);
         savePoint.GetComponent<Image>().DOFade(1, 0);
         // From() tweens from 40 units higher down to the current spot, fading in alongside.
-        savePoint.DOLocalMoveY(savePoint.transform.localPosition.y + 40, 0.6f).From().SetEase(Ease.InOutBounce).OnComplete(SPPresentOut);
+        savePoint.DOLocalMoveY(savePoint.localPosition.y + 40, 0.6f).From().SetEase(Ease.InOutBounce).OnComplete(SPPresentOut);
         savePoint.GetComponent<Image>().DOFade(0, 0.6f).From().SetEase(Ease.InOutBounce);
     }
     private void SPPresentOut()
