@@ -39,7 +39,7 @@ public class GameManager : MonoBehaviour
         UIHandlerBase.Instance.ShowScoreIngame(Score.ToString());
     }
 
-    public void Contiue()
+    public void Continue()
     {
         startFromSavePoint = true;
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);

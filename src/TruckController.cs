@@ -111,7 +111,7 @@ public class TruckController :  MonoBehaviour {
     /// named "wheel" is detached, given its own body, thrown upward at random and destroyed after 2
     /// seconds.
     /// </summary>
-    public void ExploidTruck()
+    public void ExplodeTruck()
     {
         GameObject g = Instantiate(exp, this.transform.position - new Vector3(0, 2, 0), Quaternion.identity) as GameObject;
         Destroy(g, 3f);
@@ -163,13 +163,13 @@ public class TruckController :  MonoBehaviour {
     }
     /// <summary>
     /// The explosion is called by its method name as a string after 0.2 seconds, so renaming
-    /// ExploidTruck silently stops it.
+    /// ExplodeTruck silently stops it.
     /// </summary>
     public void Crash()
     {
         _iscrashed = true;
         GameManager.isPause = true;
-        Invoke("ExploidTruck", 0.2f);
+        Invoke("ExplodeTruck", 0.2f);
         CamFollow2D.instance.StopCam();
     }
 

@@ -382,7 +382,7 @@ public class UIHandlerBase : MonoBehaviour
         Debug.Log("Continue Game ");
         totalContinues += 1;
         cancelTimer();
-        GameManager.Instance.Contiue();
+        GameManager.Instance.Continue();
     }
 
     public void Retry()
